@@ -1790,6 +1790,8 @@ namespace HelpSystem
                     oneItem.Title = reader["Title"].ToString() != null ? reader["Title"].ToString() : reader["FileName"].ToString();
                     oneItem.KeyName = reader["KeyName"].ToString();
                     oneItem.ParentId = Convert.ToInt32(reader["ParentID"].ToString());
+                    // UpdateFavorite matches a favourite's row by its ID as well as its path.
+                    oneItem.id = Convert.ToInt32(reader["ID"].ToString());
                     FavoriteList.Add(oneItem);
                 }
                 reader.Close();
