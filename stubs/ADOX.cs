@@ -77,7 +77,6 @@ namespace ADOX
 		public Catalog ParentCatalog { get; set; }
 		public string Name { get; set; }
 		public DataTypeEnum Type { get; set; }
-		public int DefinedSize { get; set; }
 
 		public Properties Properties
 		{
@@ -85,32 +84,22 @@ namespace ADOX
 		}
 	}
 
-	public class Columns : List<Column>
+	public class Columns : List<object>
 	{
 		/// <summary>
 		/// Item is a Column or the name of a new one.
 		/// </summary>
 		public void Append(object Item, DataTypeEnum Type, int DefinedSize)
 		{
-			Column column = Item as Column ?? new Column { Name = (string)Item };
-			column.Type = Type;
-			column.DefinedSize = DefinedSize;
-			Add(column);
+			Add(Item);
 		}
 	}
 
-	public class Key
-	{
-		public string Name { get; set; }
-		public KeyTypeEnum Type { get; set; }
-		public object Column { get; set; }
-	}
-
-	public class Keys : List<Key>
+	public class Keys : List<object>
 	{
 		public void Append(object Item, KeyTypeEnum Type, object Column, string RelatedTable, string RelatedColumn)
 		{
-			Add(new Key { Name = (string)Item, Type = Type, Column = Column });
+			Add(Item);
 		}
 	}
 
