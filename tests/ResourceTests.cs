@@ -32,7 +32,19 @@ namespace HelpSystem.Tests
 			Assert.Contains("37", string.Format(HelpSystemResourceUtil.GetString("IDS_SEARCHRESULT_COUNT"), 37));
 			Assert.Equal("", HelpSystemResourceUtil.GetString("IDS_NO_SUCH_STRING"));
 
-			new HelpSystemResourceUtil("zh-CN");
+			// Every language that /language accepts has its library; an empty title would make
+			// App.OnStartup's FindWindow match an untitled window.
+			foreach (string language in new[] { "en-US", "zh-CN", "zh-TW", "pl-PL", "ko-KR", "ja-JP", "es-ES", "fr-FR",
+				"hu-HU", "it-IT", "de-DE", "ru-RU", "pt-PT", "tr-TR", "cs-CZ" })
+			{
+				new HelpSystemResourceUtil(language);
+
+				Assert.NotEqual("", HelpSystemResourceUtil.GetString("IDS_ZWCADHELP_TITLE"));
+				Assert.NotEqual("", HelpSystemResourceUtil.GetString("IDS_PRINT"));
+			}
+
+			// A folder without the library: every string is "".
+			new HelpSystemResourceUtil("xx-XX");
 
 			Assert.Equal("", HelpSystemResourceUtil.GetString("IDS_ZWCADHELP_TITLE"));
 			Assert.Equal("", HelpSystemResourceUtil.GetString("IDS_PRINT"));
