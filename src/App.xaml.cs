@@ -193,7 +193,9 @@ namespace HelpSystem
 
 			// A running viewer is found by its exact window title, so this string decides which
 			// instance is reused.
-			IntPtr h = NativeMethods.FindWindow(IntPtr.Zero, (IntPtr)Marshal.StringToHGlobalUni(strTitle));
+			IntPtr titleBuffer = Marshal.StringToHGlobalUni(strTitle);
+			IntPtr h = NativeMethods.FindWindow(IntPtr.Zero, titleBuffer);
+			Marshal.FreeHGlobal(titleBuffer);
 
 			if (h != IntPtr.Zero)
 			{

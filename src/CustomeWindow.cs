@@ -159,12 +159,15 @@ namespace HelpSystem
             {
                 RealWindowState = WindowState.Maximized;
                 Screen srn = Screen.FromHandle(new WindowInteropHelper(win).Handle);
+                // Restore returns to the bounds the user last moved or sized the window to; it
+                // adds the working area's left edge back to X.
+                RestoreSize = new Rect(win.Left - srn.WorkingArea.Left, win.Top, win.Width, win.Height);
                 // 窗体缩放倍数计算
                 double xPPC = Screen.PrimaryScreen.Bounds.Width / SystemParameters.PrimaryScreenWidth;
                 double yPPC = Screen.PrimaryScreen.Bounds.Height / SystemParameters.PrimaryScreenHeight;
-                win.Height = srn.WorkingArea.Height / xPPC;
-                win.Width = srn.WorkingArea.Width / yPPC;
-                win.Left = srn.WorkingArea.Left / yPPC;
+                win.Height = srn.WorkingArea.Height / yPPC;
+                win.Width = srn.WorkingArea.Width / xPPC;
+                win.Left = srn.WorkingArea.Left / xPPC;
                 win.Top = srn.WorkingArea.Top / yPPC;
                 Image image = new Image();
                 BitmapImage bitmapImage = new BitmapImage();

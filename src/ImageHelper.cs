@@ -76,6 +76,7 @@ namespace HelpSystem
                     {
                         img.Save(imagePath, Drawing.Imaging.ImageFormat.Png);
                     }
+                    img.Dispose();
                 }
                 imageUrl = imagePath;
             }

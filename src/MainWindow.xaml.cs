@@ -261,7 +261,7 @@ namespace HelpSystem
 
                 // When the window is as large as the working area, hit testing is left to the
                 // default handling, so a maximized window offers no resize edges.
-                if (this.Height >= sc.WorkingArea.Height && this.Width >= sc.WorkingArea.Width)
+                if (this.Height >= sc.WorkingArea.Height / douScreenScaleY && this.Width >= sc.WorkingArea.Width / douScreenScaleX)
                     {
                         handled = false;
                         return IntPtr.Zero;
@@ -360,7 +360,7 @@ namespace HelpSystem
                         this.HelpUI.Title = productStr;
                     }
                     else
-                        ProductName.Text = "";
+                        this.HelpUI.Title = "";
                 }
 
                if (NativeMethods.GetPrivateProfileString("Product", "ProductName", "", tmpStr, 1024, oemFileName) > 0)
@@ -603,7 +603,7 @@ namespace HelpSystem
                     posModel = _viewModel.AllFileList.Find(pItem => pItem.id == tmpItem.ParentId);
                     tmpItem = posModel;
                 }
-                while (posModel.Position == null && posModel.ParentId != 0);
+                while (posModel != null && posModel.Position == null && posModel.ParentId != 0);
                 if (posModel != null)
                 {
                     if (posModel.Position != null)
@@ -927,7 +927,7 @@ namespace HelpSystem
                     // The ancestor chain runs from the selected item up to its root, and is then
                     // walked from the root down. Each level is expanded so that the next level's
                     // containers are generated, and the item itself is selected.
-                    if (currentItem != null && currentItem.id != (mw.HelpFileTree.SelectedItem as TreeViewModel).id)
+                    if (currentItem != null && currentItem.id != (mw.HelpFileTree.SelectedItem as TreeViewModel)?.id)
                     {
                         //从当前节点往上层查找
                         var arrayItems = new List<TreeViewModel>();
@@ -956,7 +956,7 @@ namespace HelpSystem
                                     {
                                         tmpTreeItem = mw.HelpFileTree.ItemContainerGenerator.ContainerFromItem(arrayItems[i]) as TreeViewItem;
                                     }
-                                    if (tmpTreeItem != null)
+                                    else if (tmpTreeItem != null)
                                     {
                                         tmpTreeItem = tmpTreeItem.ItemContainerGenerator.ContainerFromItem(arrayItems[i]) as TreeViewItem;
                                     }
@@ -1078,7 +1078,7 @@ namespace HelpSystem
                         if (listViewSource != null)
                         {
                             TreeViewModel findElement;   //遍历查找控件
-                            findElement = listViewSource.Find(pItem => pItem.id == (HelpFileTree.SelectedItem as TreeViewModel).id);
+                            findElement = listViewSource.Find(pItem => pItem.id == (HelpFileTree.SelectedItem as TreeViewModel)?.id);
                             if (findElement != null)
                             {
                                 listView.SelectedItem = findElement;
@@ -1109,7 +1109,7 @@ namespace HelpSystem
                         if (listViewSource != null)
                         {
                             TreeViewModel findElement;   //遍历查找控件
-                            findElement = listViewSource.Find(pItem => pItem.id == (HelpFileTree.SelectedItem as TreeViewModel).id);
+                            findElement = listViewSource.Find(pItem => pItem.id == (HelpFileTree.SelectedItem as TreeViewModel)?.id);
                             if (findElement != null)
                             {
                                 listView.SelectedItem = findElement;

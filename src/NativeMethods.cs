@@ -10,9 +10,9 @@ namespace HelpSystem
 		/// These flags are combined with GetWindowLong/SetWindowLong on GWL_STYLE to change a
 		/// window's frame.
 		/// </summary>
-		public const int WS_CAPTION = 0xC0000;
+		public const int WS_CAPTION = 0x00C00000;
 		public const int WS_BORDER = 0x00800000;
-		public const int WS_DLGFRAME = 0x00040000;
+		public const int WS_DLGFRAME = 0x00400000;
 
 		public const int GWL_STYLE = (-16);
 

@@ -16,7 +16,7 @@ namespace HelpSystem
 		/// with the same language.
 		/// </summary>
 		public static readonly int WmShowfirstinstance = NativeMethods.RegisterWindowMessage("WM_SHOWFIRSTINSTANCE|{0}{1}",
-			Assembly.GetExecutingAssembly().GetType().GUID, App.m_Culture);
+			ProgramInfo.AssemblyGuid, App.m_Culture);
 		#endregion
 
 		static class ProgramInfo

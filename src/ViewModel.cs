@@ -1189,6 +1189,7 @@ namespace HelpSystem
                             // which is stored as an empty field.
                             fileContent = fileContent + readline + "\r\n";
                         }
+                        m_reader.Close();
                         DataRow newtask = ds.Tables[DataTableName].NewRow();
                         //填充值
                         newtask["FileName"] = NextFile.Name;
@@ -1718,7 +1719,7 @@ namespace HelpSystem
                     {
                         TreeViewModel oneItem = new TreeViewModel();
                         oneItem.FilePath = reader["FilePath"].ToString();
-                        oneItem.Title = reader["Title"].ToString() != null ? reader["Title"].ToString() : reader["FileName"].ToString();
+                        oneItem.Title = reader["Title"].ToString() != "" ? reader["Title"].ToString() : reader["FileName"].ToString();
                         oneItem.KeyName = reader["KeyName"].ToString();
                         oneItem.FileName = reader["FileName"].ToString();
                         oneItem.FilePath = reader["FilePath"].ToString();
@@ -1787,7 +1788,7 @@ namespace HelpSystem
                     TreeViewModel oneItem = new TreeViewModel();
                     oneItem.FilePath = reader["FilePath"].ToString();
                     oneItem.FileName = reader["FileName"].ToString();
-                    oneItem.Title = reader["Title"].ToString() != null ? reader["Title"].ToString() : reader["FileName"].ToString();
+                    oneItem.Title = reader["Title"].ToString() != "" ? reader["Title"].ToString() : reader["FileName"].ToString();
                     oneItem.KeyName = reader["KeyName"].ToString();
                     oneItem.ParentId = Convert.ToInt32(reader["ParentID"].ToString());
                     // UpdateFavorite matches a favourite's row by its ID as well as its path.
@@ -1810,9 +1811,9 @@ namespace HelpSystem
         /// </summary>
         private void UpdateFavorite()
         {
+            OleDbConnection conn = new OleDbConnection("Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + DatabaseName);
             try
             {
-                OleDbConnection conn = new OleDbConnection("Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + DatabaseName);
                 conn.Open();
                 OleDbCommand command = conn.CreateCommand();
                 // All favourite flags are cleared first, then set again for each entry in
@@ -1830,9 +1831,15 @@ namespace HelpSystem
                     command.Parameters.AddWithValue("@ID", oFile.id);
                     command.ExecuteNonQuery();
                 }
+            }
+            catch (Exception exc)
+            {
+                MessageBox.Show(exc.Message);
+            }
+            finally
+            {
                 conn.Close();
             }
-            catch { }
         }
         /// <summary>
         /// Removes every row with the given relative path. A null path is sent as an empty string.
@@ -1864,7 +1871,6 @@ namespace HelpSystem
             try
             {
                 //查询指定路径的文件的信息
-                m_SearchText = m_SearchText.Replace("'", "''");
                 string strRealativePath = Item.FilePath.Replace("file:///" + HelpOriginPath + "\\", "");
 
                 command.CommandText = "SELECT * FROM " + DataTableName + " Where [FilePath]=?";
@@ -1909,7 +1915,7 @@ namespace HelpSystem
                 while (reader.Read())
                 {
                     TreeViewModel oneItem = new TreeViewModel();
-                    oneItem.Title = reader["Title"].ToString() != null ? reader["Title"].ToString() : reader["FileName"].ToString();
+                    oneItem.Title = reader["Title"].ToString() != "" ? reader["Title"].ToString() : reader["FileName"].ToString();
                     oneItem.KeyName = reader["KeyName"].ToString();
                     oneItem.FileName = reader["FileName"].ToString();
                     oneItem.FilePath = reader["FilePath"].ToString();

@@ -117,7 +117,7 @@ namespace HelpSystem
 				System.Drawing.PointF scale = GetCurrentDPIScale();
 
 				if (NeedZoom())
-					SetZoom(wb, (int)(scale.X * scale.Y * 100f));
+					SetZoom(wb, (int)(scale.X * 100f));
 			}
 		}
 
@@ -129,12 +129,12 @@ namespace HelpSystem
 				//绑定页面加载完成事件，进行页面缩放
 				webBrowser.DocumentCompleted += new System.Windows.Forms.WebBrowserDocumentCompletedEventHandler(browser_LoadCompleted);
 
-				string strEmptyhtml = "<!DOCTYPE html PUBLIC \" -//W3C//DTD XHTML 1.0 Transitional//EN\" \"http://www.w3.org/TR/xhtml1/DTD/xhtml1-transitional.dtd\">" +
-										"< html xmlns = \"http://www.w3.org/1999/xhtml\" > " +
-										"< head > " +
-										"< meta content = \"text/html; charset=utf-8\" http - equiv = \"Content-Type\" />" +
-										"< title > Untitled 1 </ title ></ head >" +
-										"< body ></ body ></ html >";
+				string strEmptyhtml = "<!DOCTYPE html PUBLIC \"-//W3C//DTD XHTML 1.0 Transitional//EN\" \"http://www.w3.org/TR/xhtml1/DTD/xhtml1-transitional.dtd\">" +
+										"<html xmlns=\"http://www.w3.org/1999/xhtml\">" +
+										"<head>" +
+										"<meta content=\"text/html; charset=utf-8\" http-equiv=\"Content-Type\" />" +
+										"<title>Untitled 1</title></head>" +
+										"<body></body></html>";
 
 				// Lives in the user's roaming AppData. Once written, it is reused as is.
 				string strEmptyFilePath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData) + "\\empty.htm";
