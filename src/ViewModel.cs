@@ -632,7 +632,7 @@ namespace HelpSystem
 
         public void getFilesFromXML()
         {
-            string strFilePath = HelpOriginPath + "\\ZALDELIXHelp.xml";
+            string strFilePath = HelpOriginPath + "\\" + HelpListFileIndexFile;
             if (File.Exists(strFilePath))
             {
                 XmlDocument listXmlFile = new XmlDocument();
@@ -1315,10 +1315,10 @@ namespace HelpSystem
         }
 
         //read the file and their sibling file
-        public string ReadHtmlFromDB(TreeViewModel item)//json form
+        public string ReadHtmlFromDB(TreeViewModel item)
         {
             string ImagePath = "";
-            string json = ReadHtml(item, out ImagePath);
+            string html = ReadHtml(item, out ImagePath);
             // Script contents are loaded from the database on the first page only and then reused
             // for every later page.
             if (jsFiles.Count == 0)//first time to read js files 
@@ -1333,41 +1333,41 @@ namespace HelpSystem
                 }
             }
             string injectHtml = null;
-            for (int i = 0; json != null && i < (jsFiles.Count); i++)
+            for (int i = 0; html != null && i < (jsFiles.Count); i++)
             {
                 // Each known script file is inlined in place of the first script element that
                 // references it. This lets the page run without loading external script files.
                 injectHtml = "\r\n<Script>" + jsFiles[i].strFileContent + "</Script>";//得到需要代替的对等文件
-                int pos = json.IndexOf(jsFiles[i].strFileName, StringComparison.OrdinalIgnoreCase);//取得js文件位置
+                int pos = html.IndexOf(jsFiles[i].strFileName, StringComparison.OrdinalIgnoreCase);//取得js文件位置
                 int pos1 = 0; int pos2 = 0;
                 if (pos != -1)
                 {
                     // The file name must appear after a slash, a quote or a backslash somewhere in
                     // the page. This keeps a bare word that happens to equal the file name from
                     // triggering the replacement.
-                    if (json.IndexOf("/" + jsFiles[i].strFileName, StringComparison.OrdinalIgnoreCase) != -1 ||
-                        json.IndexOf("\"" + jsFiles[i].strFileName, StringComparison.OrdinalIgnoreCase) != -1 ||
-                        json.IndexOf("\\" + jsFiles[i].strFileName, StringComparison.OrdinalIgnoreCase) != -1)
+                    if (html.IndexOf("/" + jsFiles[i].strFileName, StringComparison.OrdinalIgnoreCase) != -1 ||
+                        html.IndexOf("\"" + jsFiles[i].strFileName, StringComparison.OrdinalIgnoreCase) != -1 ||
+                        html.IndexOf("\\" + jsFiles[i].strFileName, StringComparison.OrdinalIgnoreCase) != -1)
                     {
                         // The opening tag is searched backwards from the first occurrence of the
                         // name, so the src attribute must sit inside that script element.
-                        pos1 = json.LastIndexOf("<script", pos, StringComparison.OrdinalIgnoreCase);//获取“<script”的下标
+                        pos1 = html.LastIndexOf("<script", pos, StringComparison.OrdinalIgnoreCase);//获取“<script”的下标
                         if (pos1 != -1)
                         {
-                            pos2 = json.IndexOf("</script>", pos, StringComparison.OrdinalIgnoreCase);
+                            pos2 = html.IndexOf("</script>", pos, StringComparison.OrdinalIgnoreCase);
                             if (pos2 != -1)
                             {
-                                string part1 = json.Substring(0, pos1);//获取头部不相关片段
+                                string part1 = html.Substring(0, pos1);//获取头部不相关片段
                                 // The offset 9 is the length of "</script>", so the closing tag
                                 // itself is removed together with the element.
-                                string part2 = json.Substring(pos2 + 9, (json.Length - pos2 - 9));//获取尾部不相关片段
-                                json = part1 + injectHtml + part2;//将不相关片段与需要代替的文件片段连缀
+                                string part2 = html.Substring(pos2 + 9, (html.Length - pos2 - 9));//获取尾部不相关片段
+                                html = part1 + injectHtml + part2;//将不相关片段与需要代替的文件片段连缀
                             }
                             else
                             {
                                 // When no closing tag follows, the script is appended at the end
                                 // of the page and the original element stays in place.
-                                json = json + injectHtml;
+                                html = html + injectHtml;
                             }
                         }
                     }
@@ -1379,13 +1379,13 @@ namespace HelpSystem
             {
                 string path = HelpOriginPath + "\\" + item.FilePath.Replace("file:///" + HelpOriginPath + "\\", "");
             }
-            else if (json != null)//最近访问或者收藏列表等对FilePath没有进行赋值
+            else if (html != null)//最近访问或者收藏列表等对FilePath没有进行赋值
             {
                 TreeViewModel temItem = GetFileInfoFromDB(item);
                 string path = HelpOriginPath + "\\" + temItem.FilePath.Replace("file:///" + HelpOriginPath + "\\", "");
             }
             //添加图片
-            if (json != null)
+            if (html != null)
             {
                 if (!(string.IsNullOrEmpty(ImagePath)))
                 {
@@ -1416,14 +1416,14 @@ namespace HelpSystem
                                 // Replacement is a plain text substitution of the reference
                                 // string. Every occurrence in the page, not only src attributes,
                                 // gets the data URI or saved file path.
-                                json = json.Replace(nameTemp[i], aim);
+                                html = html.Replace(nameTemp[i], aim);
                             }
                         }
                     }
                 }
                 //替换css引用
                 Regex regex = new Regex("href=\".*?\\.css\"", RegexOptions.IgnoreCase);
-                foreach (var tmpitem in regex.Matches(json))
+                foreach (var tmpitem in regex.Matches(html))
                 {
                     string str1 = tmpitem.ToString();
                     string Replace = "";
@@ -1449,17 +1449,17 @@ namespace HelpSystem
                     // Backslashes in the rewritten link are turned into forward slashes so the
                     // browser treats it as a URL path.
                     Replace = Replace.Replace("\\", "/");
-                    json = json.Replace(str1, Replace);
+                    html = html.Replace(str1, Replace);
                 }
                 // Links into the "_registration" folders are redirected to the plain articles and
                 // categories folders. Both the parent-relative and the current-relative forms are
                 // rewritten.
-                json = json.Replace("href=\"../articles_registration", "href=\"../articles");
-                json = json.Replace("href=\"./articles_registration", "href=\"./articles");
-                json = json.Replace("href=\"../categories_registration", "href=\"../categories");
-                json = json.Replace("href=\"./categories_registration", "href=\"./categories");
+                html = html.Replace("href=\"../articles_registration", "href=\"../articles");
+                html = html.Replace("href=\"./articles_registration", "href=\"./articles");
+                html = html.Replace("href=\"../categories_registration", "href=\"../categories");
+                html = html.Replace("href=\"./categories_registration", "href=\"./categories");
             }
-            return json;
+            return html;
         }
         //根据数据库IMG表存入的本地图片文件路径读取图片数据
         private void ReadImageFromDB(List<string> ImgPathList)
@@ -1495,8 +1495,8 @@ namespace HelpSystem
                                 // which keeps pages with many icons self-contained.
                                 if (datas.Length > 1024 * 20)
                                 {
-                                    ImageHelper img = new ImageHelper();
-                                    string realpath = img.SaveImage(datas, iFileName);
+                                    ImageHelper imageHelper = new ImageHelper();
+                                    string realpath = imageHelper.SaveImage(datas, iFileName);
                                     // The first row for a reference wins; later duplicate rows are
                                     // ignored.
                                     if (!string.IsNullOrEmpty(realpath) && !DicImage.ContainsKey(ImgPathList[i]))
@@ -1692,13 +1692,12 @@ namespace HelpSystem
             IsEnableSearchList = false;
             try
             {
-                string tmpStr = m_SearchText;
                 // The LIKE filter on the plain-text Body narrows the rows cheaply. Each candidate
                 // is then parsed as HTML for a stricter whole-word check.
                 command.CommandText = "SELECT * FROM " + DataTableName + " Where [Body] like ? order by Title asc";
                 // The search text is passed as a parameter, so quotes in it need no escaping. LIKE
                 // wildcards typed by the user, such as % or _, still act as wildcards.
-                command.Parameters.AddWithValue("@Body", "%" + tmpStr + "%");
+                command.Parameters.AddWithValue("@Body", "%" + m_SearchText + "%");
                 OleDbDataReader reader = command.ExecuteReader(CommandBehavior.CloseConnection);
                 // In the title, the term must have a non-letter on both sides. Example: "line"
                 // matches "Draw line tool" but not "Outline"; a term at the very start or end of a
@@ -1709,13 +1708,10 @@ namespace HelpSystem
                     string wholeHtml = reader["Html"].ToString();
                     IHTMLDocument2 htmlDoc2 = new HTMLDocumentClass();
                     htmlDoc2.write(wholeHtml);
-                    IHTMLTxtRange range = null;
-                    object bodyTemp = htmlDoc2.body;
-                    range = ((IHTMLBodyElement)bodyTemp).createTextRange();
+                    IHTMLTxtRange range = ((IHTMLBodyElement)htmlDoc2.body).createTextRange();
                     Match eMatch = Regex.Match(htmlDoc2.title, pattern);
-                    // findText searches forward once. Flag 2 asks MSHTML for whole-word matching
-                    // in the body text.
-                    if (range.findText(m_SearchText, 1, 2) || eMatch.Success)
+                    // findText searches forward once, matching whole words in the body text.
+                    if (range.findText(m_SearchText, 1, (int)FindOptionFlags.Whole_Words) || eMatch.Success)
                     {
                         TreeViewModel oneItem = new TreeViewModel();
                         oneItem.FilePath = reader["FilePath"].ToString();
