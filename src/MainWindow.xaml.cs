@@ -25,8 +25,8 @@ namespace HelpSystem
     /// </summary>
     public partial class MainWindow : Window
     {
-        private readonly int agWidth = 8;
-        private readonly int bThickness = 4;
+        private readonly int cornerSize = 8;
+        private readonly int borderThickness = 4;
         private List<MenuItemModel> MenuList = new List<MenuItemModel>();
         private bool bInitWebBrowser = true;
         
@@ -269,52 +269,52 @@ namespace HelpSystem
                     
                 
  
-                // Corners use the wider agWidth band (8 units) and are checked before the edges
-                // (bThickness, 4 units), so a point near a corner resolves to the corner. The
+                // Corners use the wider cornerSize band (8 units) and are checked before the edges
+                // (borderThickness, 4 units), so a point near a corner resolves to the corner. The
                 // top-left and top-right corners return zero with handled false, so they give no
                 // resize.
-                if (mousePoint.Y- this.Top <= agWidth
-                    && mousePoint.X - this.Left <= agWidth)
+                if (mousePoint.Y- this.Top <= cornerSize
+                    && mousePoint.X - this.Left <= cornerSize)
                 {
                     handled = false;
                     return IntPtr.Zero;
                 }
-                else if ((this.ActualHeight + this.Top - mousePoint.Y <= agWidth)
-                    && mousePoint.X - this.Left <= agWidth)
+                else if ((this.ActualHeight + this.Top - mousePoint.Y <= cornerSize)
+                    && mousePoint.X - this.Left <= cornerSize)
                 {
                     handled = true;
                     return (IntPtr)HitTest.HTBOTTOMLEFT;
                 }
-                else if (mousePoint.Y- this.Top <= agWidth
-                    && (this.ActualWidth + this.Left - mousePoint.X <= agWidth))
+                else if (mousePoint.Y- this.Top <= cornerSize
+                    && (this.ActualWidth + this.Left - mousePoint.X <= cornerSize))
                 {
                     handled = false;
                     return IntPtr.Zero;
                 }
-                else if ((this.ActualWidth + this.Left - mousePoint.X <= agWidth)
-                    && this.ActualHeight + this.Top - mousePoint.Y <= agWidth)
+                else if ((this.ActualWidth + this.Left - mousePoint.X <= cornerSize)
+                    && this.ActualHeight + this.Top - mousePoint.Y <= cornerSize)
                 {
                     handled = true;
                     return (IntPtr)HitTest.HTBOTTOMRIGHT;
                 }
-                else if (mousePoint.X - this.Left <= bThickness)
+                else if (mousePoint.X - this.Left <= borderThickness)
                 {
                     handled = true;
                     return (IntPtr)HitTest.HTLEFT;
                 }
-                else if (this.ActualWidth + this.Left - mousePoint.X <= bThickness)
+                else if (this.ActualWidth + this.Left - mousePoint.X <= borderThickness)
                 {
                     handled = true;
                     return (IntPtr)HitTest.HTRIGHT;
                 }
-                else if (mousePoint.Y - this.Top <= bThickness)
+                else if (mousePoint.Y - this.Top <= borderThickness)
                 {
                     // This branch returns HTTOP but leaves handled false, so the value is not used
                     // and default hit testing applies at the top edge.
                     handled = false;
                     return (IntPtr)HitTest.HTTOP;
                 }
-                else if (this.ActualHeight + this.Top - mousePoint.Y <= bThickness)
+                else if (this.ActualHeight + this.Top - mousePoint.Y <= borderThickness)
                 {
                     handled = true;
                     return (IntPtr)HitTest.HTBOTTOM;
@@ -391,11 +391,11 @@ namespace HelpSystem
                     productStr = tmpStr.ToString();
                     // The logo path is taken relative to the culture folder beside the executable,
                     // and a file that does not exist is ignored without any error.
-                    var wmObjImagePath = System.Windows.Forms.Application.StartupPath + "\\" + App.m_Culture + "\\" + productStr;
-                    if (File.Exists(wmObjImagePath))
+                    var logoPath = System.Windows.Forms.Application.StartupPath + "\\" + App.m_Culture + "\\" + productStr;
+                    if (File.Exists(logoPath))
                     {
-                        BitmapImage cbLogo = new BitmapImage(new Uri(wmObjImagePath, UriKind.Absolute));
-                        TitleLogo.Source = cbLogo;
+                        BitmapImage logoImage = new BitmapImage(new Uri(logoPath, UriKind.Absolute));
+                        TitleLogo.Source = logoImage;
                     }
                 }
 
@@ -468,7 +468,7 @@ namespace HelpSystem
                     var scrollViewer = (ScrollViewer)VisualTreeHelper.GetChild(VisualTreeHelper.GetChild(HelpIndexList, 0), 0);
 
                     //Value是要滚动到的位置，
-                    scrollViewer.ScrollToVerticalOffset((double)(HelpIndexList.SelectedIndex));
+                    scrollViewer.ScrollToVerticalOffset(HelpIndexList.SelectedIndex);
                     return;
                 }
             }
@@ -477,9 +477,9 @@ namespace HelpSystem
 
         private void OnClick_PrintButton(object sender, RoutedEventArgs e)
         {
-            System.Windows.Forms.ContextMenuStrip cmMenutrip = new System.Windows.Forms.ContextMenuStrip();
-            cmMenutrip.Items.Add(HelpSystemResourceUtil.GetString("IDS_PRINT"), null, PrintMenuItem_Click);
-            cmMenutrip.Items.Add(HelpSystemResourceUtil.GetString("IDS_PRINT_PREVIEW"), null, PrintMenuItem_Click);
+            System.Windows.Forms.ContextMenuStrip printMenu = new System.Windows.Forms.ContextMenuStrip();
+            printMenu.Items.Add(HelpSystemResourceUtil.GetString("IDS_PRINT"), null, PrintMenuItem_Click);
+            printMenu.Items.Add(HelpSystemResourceUtil.GetString("IDS_PRINT_PREVIEW"), null, PrintMenuItem_Click);
 
 
             Window window = Window.GetWindow(PrintButton);
@@ -488,7 +488,7 @@ namespace HelpSystem
             Point point = HelpUI.PointToScreen(tranPoint);
             // The menu is opened 32 units below the top-left corner of the Print button, given in
             // screen coordinates.
-            cmMenutrip.Show((int)point.X, (int)point.Y + 32);
+            printMenu.Show((int)point.X, (int)point.Y + 32);
         }
 
         private void PrintMenuItem_Click(object sender, EventArgs e)
@@ -497,7 +497,7 @@ namespace HelpSystem
             System.Windows.Forms.ToolStripMenuItem selItem = sender as System.Windows.Forms.ToolStripMenuItem;
             // The clicked item is matched by its text against the resource strings, so Print and
             // Preview must keep different resource texts.
-            if (string.Compare((sender as System.Windows.Forms.ToolStripMenuItem).Text,HelpSystemResourceUtil.GetString("IDS_PRINT"), StringComparison.OrdinalIgnoreCase) == 0)
+            if (string.Compare(selItem.Text, HelpSystemResourceUtil.GetString("IDS_PRINT"), StringComparison.OrdinalIgnoreCase) == 0)
             {
                 htmContent.ShowPrintDialog();
             }
@@ -534,9 +534,7 @@ namespace HelpSystem
         }
         private void OnSelectIndexItem(TreeViewModel selectItem)
         {
-            var findElement = new TreeViewModel();   //遍历查找控件
-
-            var findList = new List<TreeViewModel>();                  //遍历查找后的序列
+            List<TreeViewModel> findList;                  //遍历查找后的序列
             // An index entry with id DummyID stands for a name shared by several topics. All
             // topics with that FileName are offered in a popup menu instead of opening one
             // directly.
@@ -577,7 +575,7 @@ namespace HelpSystem
             string titleString = null;
             foreach (var item in ShowList)
             {
-                var MenuItem = new MenuItemModel();  //辅助显示用后台模型
+                var menuItemModel = new MenuItemModel();  //辅助显示用后台模型
                 var tmpItem = new TreeViewModel();
                 if (item.Title == null)
                 {
@@ -585,16 +583,16 @@ namespace HelpSystem
                     {
                         tmpItem = _viewModel.GetFileInfoFromDB(item);
                         titleString = tmpItem.Title;
-                        MenuItem.FilePath = tmpItem.FilePath;
+                        menuItemModel.FilePath = tmpItem.FilePath;
                     }
                 }
                 else
                 {
                     titleString = item.Title;
-                    MenuItem.FilePath = item.FilePath;
+                    menuItemModel.FilePath = item.FilePath;
                     tmpItem = item;
                 }
-                var posModel = new TreeViewModel();
+                TreeViewModel posModel;
                 do
                 {
                     // This walks up through parents until it finds a node that has a Position or
@@ -610,20 +608,20 @@ namespace HelpSystem
                     {
                         // Both branches build the same text, so a missing Position gives a label
                         // ending in " - - ".
-                        MenuItem.FileDisplayName = titleString + " - - " + posModel.Position;
+                        menuItemModel.FileDisplayName = titleString + " - - " + posModel.Position;
                     }
                     else
                     {
-                        MenuItem.FileDisplayName = titleString + " - - " + posModel.Position;
+                        menuItemModel.FileDisplayName = titleString + " - - " + posModel.Position;
                     }
                 }
-                MenuItem.Id = item.id;
-                MenuList.Add(MenuItem);
+                menuItemModel.Id = item.id;
+                MenuList.Add(menuItemModel);
             }
 
             NewContextMenu.ItemsSource = MenuList;
             NewContextMenu.DisplayMemberPath = "FileDisplayName";
-            HelpIndexList.ContextMenu.PlacementTarget = (ListBoxItem)HelpIndexList.ItemContainerGenerator.ContainerFromIndex(HelpIndexList.SelectedIndex) as ListBoxItem;
+            HelpIndexList.ContextMenu.PlacementTarget = HelpIndexList.ItemContainerGenerator.ContainerFromIndex(HelpIndexList.SelectedIndex) as ListBoxItem;
             HelpIndexList.ContextMenu.Placement = PlacementMode.Bottom;
             HelpIndexList.ContextMenu.IsOpen = true;
 
@@ -641,10 +639,9 @@ namespace HelpSystem
         {
             var item = sender as MenuItem;
 
-            var MenuItem = item.Header as MenuItemModel;
+            var menuItemModel = item.Header as MenuItemModel;
 
-            var selectContent = new TreeViewModel();
-            selectContent = _viewModel.AllFileList.Find(pItem => pItem.id == MenuItem.Id);
+            var selectContent = _viewModel.AllFileList.Find(pItem => pItem.id == menuItemModel.Id);
             if (selectContent != null)
             {
                 _viewModel.CurrentSelectItem = selectContent;
@@ -653,7 +650,7 @@ namespace HelpSystem
                 
             }
 
-            if (MenuItem != null && MenuItem.FilePath != null)
+            if (menuItemModel != null && menuItemModel.FilePath != null)
             {
                 ShowHtmContent(selectContent);
             }
@@ -727,10 +724,7 @@ namespace HelpSystem
             {
                 if (selectItem != null)
                 {
-                    var findElement = new TreeViewModel();   //遍历查找控件
-
-                    var findList = new List<TreeViewModel>();                  //遍历查找后的序列
-                    findList = _viewModel.AllFileList.FindAll(FindItem => FindItem.FileName == selectItem.FileName);
+                    var findList = _viewModel.AllFileList.FindAll(FindItem => FindItem.FileName == selectItem.FileName);
                     if (findList != null)
                     {
                         selectItem = findList.First();                    }
@@ -817,8 +811,7 @@ namespace HelpSystem
                 localPath = localPath.Replace("..\\", "");
                 localPath = localPath.Replace(".\\", "");
 
-                TreeViewModel searchItem = new TreeViewModel();
-                searchItem = _viewModel.AllFileList.Find(FindItem => (FindItem.FilePath == null) == false && FindItem.FilePath.ToLower().Contains(localPath.ToLower()));
+                TreeViewModel searchItem = _viewModel.AllFileList.Find(FindItem => (FindItem.FilePath == null) == false && FindItem.FilePath.ToLower().Contains(localPath.ToLower()));
                 if (searchItem != null)
                 {
 
@@ -876,17 +869,16 @@ namespace HelpSystem
             if (ResultPanel.IsSelected == true && SearchContent.Text.Trim() != "")
             {
                 string findString = SearchContent.Text.Trim();
-                string exColor = "<span style='background-color:#0c7de1;color:white'>";
-                string exbgColor = "</span>";
+                string highlightStart = "<span style='background-color:#0c7de1;color:white'>";
+                string highlightEnd = "</span>";
                 IHTMLDocument2 doc = (mshtml.IHTMLDocument2)htmContent.Document.DomDocument;// 把document文档传到mshtml接口
-                IHTMLTxtRange range = null;
-                range = ((mshtml.IHTMLBodyElement)doc.body).createTextRange();
+                IHTMLTxtRange range = ((mshtml.IHTMLBodyElement)doc.body).createTextRange();
 
                 while (range.findText(findString, 1, (int)FindOptionFlags.Whole_Words))
                 {
                     try
                     {
-                        range.pasteHTML(exColor + range.text + exbgColor);
+                        range.pasteHTML(highlightStart + range.text + highlightEnd);
                     }
                     catch
                     {
@@ -1077,8 +1069,7 @@ namespace HelpSystem
                         var listViewSource = listView.ItemsSource as List<TreeViewModel>;
                         if (listViewSource != null)
                         {
-                            TreeViewModel findElement;   //遍历查找控件
-                            findElement = listViewSource.Find(pItem => pItem.id == (HelpFileTree.SelectedItem as TreeViewModel)?.id);
+                            TreeViewModel findElement = listViewSource.Find(pItem => pItem.id == (HelpFileTree.SelectedItem as TreeViewModel)?.id);
                             if (findElement != null)
                             {
                                 listView.SelectedItem = findElement;
@@ -1086,7 +1077,7 @@ namespace HelpSystem
                                 var scrollViewer = (ScrollViewer)VisualTreeHelper.GetChild(VisualTreeHelper.GetChild(listView, 0), 0);
 
                                 //Value是要滚动到的位置，
-                                scrollViewer.ScrollToVerticalOffset((double)(listView.SelectedIndex));
+                                scrollViewer.ScrollToVerticalOffset(listView.SelectedIndex);
                                 
                             }
                               
@@ -1108,8 +1099,7 @@ namespace HelpSystem
                         var listViewSource = (listView.ItemsSource as ObservableCollection<TreeViewModel>).ToList<TreeViewModel>();
                         if (listViewSource != null)
                         {
-                            TreeViewModel findElement;   //遍历查找控件
-                            findElement = listViewSource.Find(pItem => pItem.id == (HelpFileTree.SelectedItem as TreeViewModel)?.id);
+                            TreeViewModel findElement = listViewSource.Find(pItem => pItem.id == (HelpFileTree.SelectedItem as TreeViewModel)?.id);
                             if (findElement != null)
                             {
                                 listView.SelectedItem = findElement;
@@ -1118,7 +1108,7 @@ namespace HelpSystem
                                 var scrollViewer = (ScrollViewer)VisualTreeHelper.GetChild(VisualTreeHelper.GetChild(listView, 0), 0);
 
                                 //Value是要滚动到的位置，
-                                scrollViewer.ScrollToVerticalOffset((double)(listView.SelectedIndex));
+                                scrollViewer.ScrollToVerticalOffset(listView.SelectedIndex);
                                
                             }
                           
@@ -1133,8 +1123,8 @@ namespace HelpSystem
         /// </summary>
         private void HelpUI_Closed(object sender, EventArgs e)
         {
-            var imgPath = new ImageHelper();
-            imgPath.DeleteDir(imgPath.HelpImageTempDir);
+            var imageHelper = new ImageHelper();
+            imageHelper.DeleteDir(imageHelper.HelpImageTempDir);
         }
 
     }
