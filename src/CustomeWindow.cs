@@ -46,9 +46,9 @@ namespace HelpSystem
                 System.Windows.Controls.Border CustomeWindowBorder = (System.Windows.Controls.Border)sender;
 
                 //创建定时器
-                System.Timers.Timer couterTimer = new System.Timers.Timer(20);
-                couterTimer.AutoReset = false;
-                couterTimer.Elapsed += (o, ex) =>
+                System.Timers.Timer dragTimer = new System.Timers.Timer(20);
+                dragTimer.AutoReset = false;
+                dragTimer.Elapsed += (o, ex) =>
                 {
                     // Elapsed runs on a thread-pool thread, so the drag is marshalled back to the
                     // UI thread.
@@ -60,9 +60,9 @@ namespace HelpSystem
                         UIElement_Click(CustomeWindowBorder, e);
                     }));
                 };
-                couterTimer.Start();
+                dragTimer.Start();
 
-                CustomeWindowBorder.Tag = couterTimer;
+                CustomeWindowBorder.Tag = dragTimer;
             }
 
             // A double-click stops the pending timer and toggles maximize/restore instead of
@@ -163,12 +163,12 @@ namespace HelpSystem
                 // adds the working area's left edge back to X.
                 RestoreSize = new Rect(win.Left - srn.WorkingArea.Left, win.Top, win.Width, win.Height);
                 // 窗体缩放倍数计算
-                double xPPC = Screen.PrimaryScreen.Bounds.Width / SystemParameters.PrimaryScreenWidth;
-                double yPPC = Screen.PrimaryScreen.Bounds.Height / SystemParameters.PrimaryScreenHeight;
-                win.Height = srn.WorkingArea.Height / yPPC;
-                win.Width = srn.WorkingArea.Width / xPPC;
-                win.Left = srn.WorkingArea.Left / xPPC;
-                win.Top = srn.WorkingArea.Top / yPPC;
+                double scaleX = Screen.PrimaryScreen.Bounds.Width / SystemParameters.PrimaryScreenWidth;
+                double scaleY = Screen.PrimaryScreen.Bounds.Height / SystemParameters.PrimaryScreenHeight;
+                win.Height = srn.WorkingArea.Height / scaleY;
+                win.Width = srn.WorkingArea.Width / scaleX;
+                win.Left = srn.WorkingArea.Left / scaleX;
+                win.Top = srn.WorkingArea.Top / scaleY;
                 Image image = new Image();
                 BitmapImage bitmapImage = new BitmapImage();
                 bitmapImage.BeginInit();

@@ -97,24 +97,24 @@ namespace HelpSystem
         /// Deletes a folder and everything under it. Returns false at the first failure, which can
         /// leave part of the tree in place.
         /// </summary>
-        public  bool DeleteDir(string file)
+        public  bool DeleteDir(string dirPath)
         {
             try
             {
                 //去除文件夹和子文件的只读属性
                 //去除文件夹的只读属性
-                DirectoryInfo fileInfo = new DirectoryInfo(file);
-                fileInfo.Attributes = FileAttributes.Normal & FileAttributes.Directory;
+                DirectoryInfo dirInfo = new DirectoryInfo(dirPath);
+                dirInfo.Attributes = FileAttributes.Normal & FileAttributes.Directory;
 
                 //去除文件的只读属性
-                System.IO.File.SetAttributes(file, System.IO.FileAttributes.Normal);
+                System.IO.File.SetAttributes(dirPath, System.IO.FileAttributes.Normal);
 
                 //判断文件夹是否还存在
-                if (Directory.Exists(file))
+                if (Directory.Exists(dirPath))
                 {
                     // Any entry that is not a file is treated as a subfolder and deleted by
                     // recursion before the folder itself is removed.
-                    foreach (string f in Directory.GetFileSystemEntries(file))
+                    foreach (string f in Directory.GetFileSystemEntries(dirPath))
                     {
                         if (File.Exists(f))
                         {
@@ -129,7 +129,7 @@ namespace HelpSystem
                     }
 
                     //删除空文件夹
-                    Directory.Delete(file);
+                    Directory.Delete(dirPath);
                 }
                 return true;
             }

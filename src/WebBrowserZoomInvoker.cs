@@ -49,8 +49,8 @@ namespace HelpSystem
 				int dpiX = GetDeviceCaps(dc, LOGPIXELSX);
 				int dpiY = GetDeviceCaps(dc, LOGPIXELSY);
 
-				scale.X = (float)dpiX / 96f;
-				scale.Y = (float)dpiY / 96f;
+				scale.X = dpiX / 96f;
+				scale.Y = dpiY / 96f;
 
 				ReleaseDC(System.IntPtr.Zero, dc);
 
@@ -73,16 +73,16 @@ namespace HelpSystem
 			try
 			{
 				SHDocVw.IWebBrowser2 wb = (SHDocVw.IWebBrowser2)webBrowser.ActiveXInstance;
-				object preZoom = (object)zoom;
-				object evnet = (object)System.IntPtr.Zero;
+				object preZoom = zoom;
+				object zoomOutput = System.IntPtr.Zero;
 
 				// Major version 6 and later take the optical zoom command. Older systems use the
 				// plain zoom command.
 				if (wb != null)
 					if (System.Environment.OSVersion.Version.Major >= 6)
-						wb.ExecWB(SHDocVw.OLECMDID.OLECMDID_OPTICAL_ZOOM, SHDocVw.OLECMDEXECOPT.OLECMDEXECOPT_DONTPROMPTUSER, ref preZoom, ref evnet);
+						wb.ExecWB(SHDocVw.OLECMDID.OLECMDID_OPTICAL_ZOOM, SHDocVw.OLECMDEXECOPT.OLECMDEXECOPT_DONTPROMPTUSER, ref preZoom, ref zoomOutput);
 					else
-						wb.ExecWB(SHDocVw.OLECMDID.OLECMDID_ZOOM, SHDocVw.OLECMDEXECOPT.OLECMDEXECOPT_DONTPROMPTUSER, ref preZoom, ref evnet);
+						wb.ExecWB(SHDocVw.OLECMDID.OLECMDID_ZOOM, SHDocVw.OLECMDEXECOPT.OLECMDEXECOPT_DONTPROMPTUSER, ref preZoom, ref zoomOutput);
 			}
 			catch 
 			{ 

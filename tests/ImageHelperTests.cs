@@ -7,7 +7,7 @@ using Xunit;
 namespace HelpSystem.Tests
 {
 	/// <summary>
-	/// J14: pictures read from the database are saved for display and removed on close.
+	/// Pictures read from the database are saved for display and removed on close.
 	/// </summary>
 	public class ImageHelperTests : IDisposable
 	{
