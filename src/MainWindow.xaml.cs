@@ -142,7 +142,7 @@ namespace HelpSystem
 
             bInitWebBrowser = false;
 
-            if (File.Exists(System.Windows.Forms.Application.StartupPath + "\\" + App.m_Culture + "\\ZwHelp.ini") != true)
+            if (File.Exists(System.Windows.Forms.Application.StartupPath + "\\" + App.m_Culture + "\\" + strOemFileName) != true)
             {
                 if (m_helpExeName == String.Empty)
                     this.Title = HelpSystemResourceUtil.GetString("IDS_ZWCADHELP_TITLE");
